@@ -53,18 +53,16 @@ public class Boat : MonoBehaviour
 
     private void ColorHealth()
     {
-       // MAXHEALTH / 3 is integer division while MAXHEALTH / 1.5 is floating. With MAXHEALTH 3 the
-       // bands are 0 red, 1 red (falls through to else because 1 is not > 1), 2 green (2 > 2.0
-       // fails, then 2 < 3 passes only in the green branch after 2 > 2.0 fails... falls to else,
-       // red), 3 green.
+       // MAXHEALTH / 3 is integer division while MAXHEALTH / 1.5 is floating. Each band's lower
+       // bound counts, so with MAXHEALTH 3 the bands are 0 red, 1 yellow, 2 and 3 green.
        if(health < (MAXHEALTH / 3))
         {
             boatHealthText.color = Color.red;
-        } else if(health < (MAXHEALTH / 1.5) && health > MAXHEALTH/3)
+        } else if(health < (MAXHEALTH / 1.5) && health >= MAXHEALTH/3)
         {
             boatHealthText.color = Color.yellow;
         }
-        else if (health > (MAXHEALTH / 1.5) && health < MAXHEALTH)
+        else if (health >= (MAXHEALTH / 1.5) && health < MAXHEALTH)
         {
             boatHealthText.color = Color.green;
         }

@@ -47,6 +47,7 @@ public class Player : MonoBehaviour {
 	private bool boatDamageOnCooldown;
 
 	void Start () {
+		dashCooldownTimer.goal = dashCooldown;
 		logs.SetActive(false);
 		// Setup color of glow pad
 		SpriteRenderer boatPadPlayerColor = boatGlowPad.GetComponent<SpriteRenderer>();
@@ -143,7 +144,7 @@ public class Player : MonoBehaviour {
 		}
 	}
 
-	void onTriggerExit (Collider collider) {
+	void OnTriggerExit (Collider collider) {
 		Resource r = collider.gameObject.GetComponent<Resource>();
 		if (r != null) {
 			onResource = null;

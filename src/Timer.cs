@@ -49,9 +49,8 @@ public class Timer : MonoBehaviour {
 	public IEnumerator tick() {
 		while (state != TimerState.FINISHED) 
 		{
-			// When paused, this waits one frame but then goes on to the goal check and the time
-			// increment.
-			if (state == TimerState.PAUSED) { yield return null; }
+			// When paused, this waits frame after frame without counting.
+			if (state == TimerState.PAUSED) { yield return null; continue; }
 
 			// The 0.001 margin lets float error still count as reaching the goal.
 			if (goal - time < 0.001 || time > goal) 
