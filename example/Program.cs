@@ -19,8 +19,6 @@ public static class Program
   wait SECONDS      runs the frames for that long
   show              prints what the screen would show";
 
-    private static readonly List<string> joysticks = new List<string>();
-
     public static void Main()
     {
         SceneManager.RegisterScene(0, GameScene.Build);
@@ -56,15 +54,10 @@ public static class Program
         {
             case "joystick":
                 int slot = int.Parse(words[1]) - 1;
-                var names = new List<string>(joysticks);
+                var names = new List<string>(Input.GetJoystickNames());
                 while (names.Count <= slot) names.Add("");
                 names[slot] = string.Join(" ", words, 2, words.Length - 2);
-                return () =>
-                {
-                    joysticks.Clear();
-                    joysticks.AddRange(names);
-                    Input.SetJoystickNames(names.ToArray());
-                };
+                return () => Input.SetJoystickNames(names.ToArray());
             case "key":
                 KeyCode key = Enum.Parse<KeyCode>(words[1]);
                 return () => Input.PressKey(key);
