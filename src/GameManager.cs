@@ -85,8 +85,8 @@ public class GameManager : MonoBehaviour
         {
             var myJoysticks = Input.GetJoystickNames();
             // Joystick index i maps to player i + 1; an empty name means a disconnected
-            // controller, which frees that slot.
-            for (int i = 0; i < myJoysticks.Length; i++)
+            // controller, which frees that slot. Entries past the fourth have no slot.
+            for (int i = 0; i < myJoysticks.Length && i < activePlayers.Length; i++)
             {
                 if (!string.IsNullOrEmpty(myJoysticks[i]))
                 {
@@ -195,7 +195,7 @@ public class GameManager : MonoBehaviour
     private void connectInitialControllers()
     {
         var myJoysticks = Input.GetJoystickNames();
-        for (int i = 0; i < myJoysticks.Length; i++)
+        for (int i = 0; i < myJoysticks.Length && i < players.Length; i++)
         {
             if (!string.IsNullOrEmpty(myJoysticks[i]))
             {

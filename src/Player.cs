@@ -257,8 +257,8 @@ public class Player : MonoBehaviour {
 		dashAvailable = false;
 
 		dashCooldownTimer.reset();
-		// A handler is added on every dash and never removed, so it piles up on the shared timer
-		// event. FinishDash only sets a flag, so repeat calls are harmless.
+		// The handler is taken off before it is added, so the timer event holds it once.
+		dashCooldownTimer.timerFinishedEvent -= new Timer.TimerFinishedHandler(FinishDash);
 		dashCooldownTimer.timerFinishedEvent += new Timer.TimerFinishedHandler(FinishDash);
 		dashCooldownTimer.start();
 

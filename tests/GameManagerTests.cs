@@ -12,7 +12,8 @@ public class GameManagerTests : SceneTest
     [Fact]
     public void Controllers_and_keys_bring_players_in_and_an_emptied_slot_frees_its_player()
     {
-        Load("Pad");
+        // A fifth controller entry has no slot.
+        Load("Pad", "", "", "", "Pad");
         Assert.True(game.player1.gameObject.activeSelf);
         Assert.True(game.player1.myBoat.transform.parent.gameObject.activeSelf);
         Assert.False(game.player2.gameObject.activeSelf);
