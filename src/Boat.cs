@@ -97,7 +97,6 @@ public class Boat : MonoBehaviour
 
     public void PlayerHit()
     {
-        Vector3 newDir = new Vector3(Random.Range(0f, 360f), Random.Range(0f, 360f), 0);
         GameObject newObject = Instantiate(resourceTemplate);
         newObject.name = "Resource";
         newObject.tag = "Resource";
@@ -129,7 +128,6 @@ public class Boat : MonoBehaviour
             GameObject newObject = Instantiate(resourceTemplate);
             newObject.name = "Resource";
             newObject.tag = "Resource";
-            newObject.transform.position = transform.position;
             newObject.transform.position = newDir;
             newObject.transform.parent = null;
             newObject.SetActive(true);

@@ -160,7 +160,7 @@ public class GameManager : MonoBehaviour
             {
                 txtString = tidalTimerText;
             }
-            txt.text = txtString + (Math.Ceiling(difference.TotalSeconds)).ToString();
+            txt.text = txtString + Math.Ceiling(difference.TotalSeconds).ToString();
         }
         else
         {

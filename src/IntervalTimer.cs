@@ -37,7 +37,6 @@ public class IntervalTimer : MonoBehaviour
 
     public System.Collections.IEnumerator tick()
     {
-        System.DateTime start = System.DateTime.Now;
         while (true)
         {
             System.DateTime current = System.DateTime.Now;

@@ -110,7 +110,6 @@ public class Player : MonoBehaviour {
 		{
 			if (p != null)
 			{
-				Vector3 dir = p.gameObject.transform.position - this.gameObject.transform.position;
 				// The target is pushed along the dasher's dash vector, while the dasher gets a
 				// zero vector and stops in place for the collision time.
 				p.hit(controller.dashDirection);
@@ -295,7 +294,7 @@ public class Player : MonoBehaviour {
 		onResource = null;
 		audioSource.PlayOneShot(audioDrop, 1.0f);
 
-		GameObject r = Instantiate(resourceTemplate) as GameObject;
+		GameObject r = Instantiate(resourceTemplate);
 		r.name = "Resource";
 		r.tag = "Resource";
 		// Spawns 1.5 units above the player so the new log does not start inside the player's

@@ -43,7 +43,6 @@ public class PlayerAndBoatController : MonoBehaviour {
 
 	private float movementThreshold = 0.25f;
 
-	[HideInInspector]
 	private void Start()
 	{
 		playerNumber = player.playerNumber;
@@ -65,7 +64,7 @@ public class PlayerAndBoatController : MonoBehaviour {
 
 		// Moves only while PAUSED and on its own boat within reach; in any other state this
 		// component does nothing.
-		if ((state == PlayerState.PAUSED && (player.isOnBoat() && player.CheckOnBoat() && player.isOnBoat())))
+		if (state == PlayerState.PAUSED && player.isOnBoat() && player.CheckOnBoat())
 		{
 			MoveNormally();
 		}
@@ -80,7 +79,7 @@ public class PlayerAndBoatController : MonoBehaviour {
 		if ((Mathf.Abs(LStickX) >= movementThreshold || Mathf.Abs(LStickY) >= movementThreshold))
 		{
 			playerRotation.transform.rotation = InputManager.inputMan.LStickRotation[playerNumber];
-			(boat).transform.rotation = playerRotation.transform.rotation;
+			boat.transform.rotation = playerRotation.transform.rotation;
 		}
 
 		if (controller.isGrounded)

@@ -47,12 +47,11 @@ public class PlayerController : MonoBehaviour {
 	private float movementThreshold = 0.25f;
 	private float dashCollisionModifier = 1.5f;
 
-	[HideInInspector]
 	private void Start()
 	{
 		playerNumber = player.playerNumber;
 		controller = GetComponent<CharacterController>();
-		hazardPushForce = new Vector3 (0.0f, 0.0f, 0.0f);
+		hazardPushForce = Vector3.zero;
 
 		speedAdjusted = speed;
 
@@ -162,7 +161,7 @@ public class PlayerController : MonoBehaviour {
 		if ((Mathf.Abs(LStickX) >= movementThreshold || Mathf.Abs(LStickY) >= movementThreshold))
 		{
 			playerRotation.transform.rotation = InputManager.inputMan.LStickRotation[playerNumber];
-			(player.myBoat).transform.rotation = playerRotation.transform.rotation * Quaternion.Euler(new Vector3(0,180,0));
+			player.myBoat.transform.rotation = playerRotation.transform.rotation * Quaternion.Euler(new Vector3(0,180,0));
 		}
 
 		if (controller.isGrounded)
@@ -178,7 +177,7 @@ public class PlayerController : MonoBehaviour {
 		moveDirection.y -= gravity * Time.deltaTime;
 
 		controller.Move(moveDirection * Time.deltaTime);
-		(player.myBoat).transform.position = new Vector3(this.gameObject.transform.position.x, (player.myBoat).transform.position.y, this.gameObject.transform.position.z);
+		player.myBoat.transform.position = new Vector3(this.gameObject.transform.position.x, player.myBoat.transform.position.y, this.gameObject.transform.position.z);
 	}
 
 	public void Hit(Vector3 direction)
