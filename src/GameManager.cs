@@ -112,9 +112,9 @@ public class GameManager : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            foreach (var cond in Input.GetJoystickNames())
+            foreach (var joystickName in Input.GetJoystickNames())
             {
-                print("joystick: " + cond);
+                print("joystick: " + joystickName);
             }
         }
 
@@ -343,10 +343,10 @@ public class GameManager : MonoBehaviour
         {
             case GameState.WAITING:
                 gameState = GameState.TIDAL;
-                foreach (GameObject player in gameObjects)
+                foreach (GameObject playerObject in gameObjects)
                 {
-                    Player playedPlayer = player.GetComponent<PlayerController>().player;
-                    playedPlayer.state = PlayerState.ON_BOAT_MOVING;
+                    Player player = playerObject.GetComponent<PlayerController>().player;
+                    player.state = PlayerState.ON_BOAT_MOVING;
                 }
                 break;
             case GameState.TIDAL:
@@ -358,16 +358,16 @@ public class GameManager : MonoBehaviour
                 break;
 
             case GameState.PLAY:
-                foreach (GameObject player in gameObjects)
+                foreach (GameObject playerObject in gameObjects)
                 {
-                    Player playedPlayer = player.GetComponent<PlayerController>().player;
+                    Player player = playerObject.GetComponent<PlayerController>().player;
                     // The tide is applied to every player before counting survivors, and the dead
                     // are removed from livePlayers by their 1-based number.
-                    playedPlayer.tideArrives();
+                    player.tideArrives();
 
-                    if (playedPlayer.state == PlayerState.DEAD)
+                    if (player.state == PlayerState.DEAD)
                     {
-                        livePlayers[playedPlayer.playerNumber - 1] = null;
+                        livePlayers[player.playerNumber - 1] = null;
                     }
                 }
 
@@ -401,7 +401,7 @@ public class GameManager : MonoBehaviour
             newObject.name = "Resource";
             newObject.tag = "Resource";
             bool isUnique = true;
-            Vector3 tmp = new Vector3();
+            Vector3 spawnPosition = new Vector3();
             while(isUnique)
             {
                 // Shrinks the spawn area by half the plane's scale on each side, so resources land
@@ -412,11 +412,11 @@ public class GameManager : MonoBehaviour
                 print(nextY);
                 float nextZ = UnityEngine.Random.Range(playableBounds.min.z + (gamePlane.transform.localScale.z / 2),
                         playableBounds.max.z - (gamePlane.transform.localScale.z / 2));
-                tmp = new Vector3(nextX, nextY, nextZ);
+                spawnPosition = new Vector3(nextX, nextY, nextZ);
                 isUnique = false;
             } 
 
-            newObject.transform.position = tmp;
+            newObject.transform.position = spawnPosition;
             newObject.transform.parent = null;
             newObject.SetActive(true);
         }

@@ -50,12 +50,12 @@ public class Player : MonoBehaviour {
 		dashCooldownTimer.goal = dashCooldown;
 		logs.SetActive(false);
 		// Setup color of glow pad
-		SpriteRenderer boatPadPlayerColor = boatGlowPad.GetComponent<SpriteRenderer>();
-		boatPadPlayerColor.color = new Color(color.r, color.g, color.b, 0.5f);
-		Renderer boatFlagColor = boatFlag.GetComponent<Renderer>();
-		boatFlagColor.material.color = color;
-		Renderer accesoriesColor = accessories.GetComponent<Renderer>();
-		accesoriesColor.material.color = color;
+		SpriteRenderer boatPadRenderer = boatGlowPad.GetComponent<SpriteRenderer>();
+		boatPadRenderer.color = new Color(color.r, color.g, color.b, 0.5f);
+		Renderer boatFlagRenderer = boatFlag.GetComponent<Renderer>();
+		boatFlagRenderer.material.color = color;
+		Renderer accessoriesRenderer = accessories.GetComponent<Renderer>();
+		accessoriesRenderer.material.color = color;
 
 	}
 

@@ -24,9 +24,9 @@ public class TideController : MonoBehaviour {
 		// down) a MeshCollider that uses the shared water mesh.
 		if(generatateCollisions) 
 		{
-			foreach(Transform children in gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(0))
+			foreach(Transform child in gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(0))
 			{
-				MeshCollider waterBlock = children.gameObject.AddComponent<MeshCollider>();
+				MeshCollider waterBlock = child.gameObject.AddComponent<MeshCollider>();
 				waterBlock.sharedMesh = waterCollisionMesh;
 			}
 		}
